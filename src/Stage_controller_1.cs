@@ -340,9 +340,8 @@ public class Stage_controller_1 : MonoBehaviour
         if (PlayerPrefs.GetInt("levelUnlock") == 6)
         {
             currentlap = 0;
-            // Defaults to 1, so the first stage clear stores 2 even when the key was never
-            // written.
-            PlayerPrefs.SetInt("StageUnlock", PlayerPrefs.GetInt("StageUnlock", 1) + 1);
+            // Stage 2 open: StageUnlock is 2 however often a cleared level is continued.
+            PlayerPrefs.SetInt("StageUnlock", 2);
             SceneManager.LoadScene("Stage_selection");
         }
         else

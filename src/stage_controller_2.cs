@@ -340,12 +340,12 @@ public class stage_controller_2 : MonoBehaviour {
 	public void  Continue()
 	{
 		btn_sound.Play();
-		// 11 means every level of this stage is cleared, so the next stage unlocks. This runs on
-		// each Continue while levelUnlock stays 11, so StageUnlock rises again each time.
+		// 11 means every level of this stage is cleared, so the next stage unlocks: StageUnlock is
+		// 3 however often a cleared level is continued.
 		if(PlayerPrefs.GetInt("levelUnlock")==11)
 		{
 		currentlap = 0;
-			PlayerPrefs.SetInt("StageUnlock",(PlayerPrefs.GetInt("StageUnlock",1))+1);
+			PlayerPrefs.SetInt("StageUnlock",3);
 			SceneManager.LoadScene("Stage_selection");
 		}
 		else
