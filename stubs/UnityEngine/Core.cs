@@ -55,6 +55,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         /// <summary>The components of this object and of all below it, active or not.</summary>
         public T[] GetComponentsInChildren<T>() =>
