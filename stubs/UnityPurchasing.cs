@@ -36,7 +36,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; internal set; }
+        public Product purchasedProduct { get; set; }
     }
 
     public interface IExtensionProvider { }
