@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,6 +14,8 @@ public class GarageTests : Play
         Assert.True(Shown("cars0") && Shown("next"));
         Assert.False(Shown("back") || Shown("lockimg") || Shown("buy"));
         Assert.Equal(0.6f, Get<Image>("speedimg").fillAmount, 3);
+        Assert.Equal(0.6f, Get<Image>("breaksimg").fillAmount, 3);
+        Assert.Equal(0.6f, Get<Image>("handlingimg").fillAmount, 3);
         Do("NextCar");
         Assert.False(Shown("cars0"));
         Assert.True(Shown("cars1") && Shown("back") && Shown("lockimg") && Shown("buy"));
@@ -25,6 +28,9 @@ public class GarageTests : Play
         Assert.False(Shown("next"));
         Do("PerviousCar");
         Assert.True(Shown("cars5") && Shown("next"));
+        Assert.Equal(0.9f, Get<Image>("speedimg").fillAmount, 3);
+        Assert.Equal(0.9f, Get<Image>("breaksimg").fillAmount, 3);
+        Assert.Equal(0.8f, Get<Image>("handlingimg").fillAmount, 3);
         Do("PerviousCar", "PerviousCar", "PerviousCar", "PerviousCar", "PerviousCar");
         Assert.True(Shown("cars0"));
         Assert.False(Shown("back"));
@@ -42,14 +48,25 @@ public class GarageTests : Play
     }
 
     [Theory]
-    [InlineData(5000, true)]
-    [InlineData(4999, false)]
-    public void BuyingTakesTheFullPrice(int coins, bool bought)
+    [InlineData(1, 5000, true)]
+    [InlineData(1, 4999, false)]
+    [InlineData(2, 10000, true)]
+    [InlineData(2, 9999, false)]
+    [InlineData(3, 15000, true)]
+    [InlineData(3, 14999, false)]
+    [InlineData(4, 20000, true)]
+    [InlineData(4, 19999, false)]
+    [InlineData(5, 25000, true)]
+    [InlineData(5, 24999, false)]
+    [InlineData(6, 30000, true)]
+    [InlineData(6, 29999, false)]
+    public void BuyingTakesTheFullPrice(int car, int coins, bool bought)
     {
         PlayerPrefs.SetInt("numbercoins", coins);
+        PlayerPrefs.SetInt("Selectedcar", car);
         Start();
-        Do("PlayBtn", "NextCar", "Buy");
-        Assert.Equal(bought ? 1 : 0, Pref("Car1"));
+        Do("PlayBtn", "Buy");
+        Assert.Equal(bought ? 1 : 0, Pref("Car" + car));
         Assert.Equal(bought ? 0 : coins, Pref("numbercoins"));
         Assert.Equal(!bought, Shown("lockimg") && Shown("buy"));
         Assert.Equal(!bought, Shown("notenoughdlg"));
@@ -88,17 +105,25 @@ public class GarageTests : Play
         Assert.Equal(18.43f, aim.x, 2);
         Assert.Equal(0f, aim.y, 2);
         Do("PerviousRim");
-        Assert.True(Shown("fl_rims0"));
+        Assert.True(Rims(0));
         Do("NextRim", "NextRim", "NextRim");
-        Assert.True(Shown("fl_rims2") && Shown("fr_rims2") && Shown("bl_rims2") && Shown("br_rims2"));
-        Assert.False(Shown("fl_rims0") || Shown("fl_rims1"));
+        Assert.True(Rims(2));
+        Assert.False(Rims(0) || Rims(1));
         Do("PerviousRim");
-        Assert.True(Shown("br_rims1"));
-        Assert.False(Shown("br_rims2"));
+        Assert.True(Rims(1));
+        Assert.False(Rims(0) || Rims(2));
     }
 
+    /// <summary>Whether rim set i shows, on all four wheels and only there.</summary>
+    static bool Rims(int i) => new[] { "fl", "fr", "bl", "br" }.Count(wheel => Shown(wheel + "_rims" + i)) switch
+    {
+        4 => true,
+        0 => false,
+        _ => throw new Xunit.Sdk.XunitException("wheels out of step in rim set " + i),
+    };
+
     [Fact]
-    public void SoundOffMutesTheShownCarAndTheButtonSound()
+    public void SoundOffMutesTheShownCarAndTheButtonSounds()
     {
         PlayerPrefs.SetInt("btn_sound", 1);
         Start();
@@ -107,5 +132,9 @@ public class GarageTests : Play
         Assert.False(Shown("btn_sound"));
         Do("NextCar");
         Assert.True(Get<AudioSource>("cars1").mute);
+        Do("StartGame");
+        Assert.False(Shown("btnsound") || Shown("loadingsound"));
+        Do("Stage_selected 0");
+        Assert.False(Shown("btnsound") || Shown("loadingsound"));
     }
 }

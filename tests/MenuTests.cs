@@ -60,34 +60,51 @@ public class MenuTests : Play
     {
         Start();
         Do("SettingDlgOn", "Music_Off", "Sound_Off");
-        Assert.True(Shown("settingdlg") && Get<AudioSource>("bgsound").mute);
+        Assert.True(Shown("settingdlg") && Shown("music_empty") && Shown("sound_empty") && Get<AudioSource>("bgsound").mute);
+        Assert.False(Shown("music_tick") || Shown("sound_tick") || Shown("loadingsound"));
         Assert.Equal(1, Pref("Bg_sound"));
         Assert.Equal(1, Pref("btn_sound"));
         Assert.False(Shown("btn_sound"));
         Do("Musice_On", "Sound_On", "SettingDlgOff");
         Assert.Equal(0, Pref("Bg_sound"));
         Assert.Equal(0, Pref("btn_sound"));
-        Assert.True(Shown("btn_sound") && Shown("music_tick"));
-        Assert.False(Shown("settingdlg") || Get<AudioSource>("bgsound").mute);
+        Assert.True(Shown("btn_sound") && Shown("loadingsound") && Shown("music_tick") && Shown("sound_tick"));
+        Assert.False(Shown("settingdlg") || Shown("music_empty") || Shown("sound_empty") || Get<AudioSource>("bgsound").mute);
     }
 
-    [Fact]
-    public void ControlModeCarriesFromMenuToGarageAndRace()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void ControlModeCarriesFromMenuToGarageAndRace(int stage)
     {
+        PlayerPrefs.SetInt("StageUnlock", 3);
+        PlayerPrefs.SetInt("levelUnlock", 15);
         Start();
         Do("SetGyro");
         Assert.Equal(1, Pref("controller"));
         Assert.False(Get<Button>("gyrobtn").interactable);
-        Do("PlayBtn");
+        Do("SetTouchScreen");
+        Assert.Equal(0, Pref("controller"));
+        Assert.True(Get<Button>("gyrobtn").interactable);
+        Do("SetGyro", "PlayBtn");
         Assert.Equal(RCC_Settings.MobileController.Gyro, Scenes.rcc.mobileController);
-        Do("StartGame", "Stage_selected 0");
+        Do("StartGame", "Stage_selected " + stage);
         Scenes.rcc.mobileController = RCC_Settings.MobileController.TouchScreen;
         Do("Level_selected 0");
         Assert.Equal(RCC_Settings.MobileController.Gyro, Scenes.rcc.mobileController);
+        Assert.False(Get<Button>("gyrobtn").interactable);
         Do("SetTouchScreen");
         Assert.Equal(0, Pref("controller"));
         Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);
+        Scenes.rcc.mobileController = RCC_Settings.MobileController.Gyro;
+        Do("RestartLevel 0");
+        Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);
+        Assert.True(Get<Button>("gyrobtn").interactable);
         Assert.False(Get<Button>("touchscreenbtn").interactable);
+        Scenes.rcc.mobileController = RCC_Settings.MobileController.Gyro;
+        Do("GoBack");
+        Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);
     }
 
     [Fact]
@@ -126,6 +143,7 @@ public class MenuTests : Play
     {
         Start();
         Do("RemoveAds", "PlayBtn", "Buy7KCoins", "Buy15KCoins", "Buy23KCoins", "RemoveAds");
+        Assert.Equal(5, Logged("Purchasing product"));
         Assert.Equal(5, Logged("OnPurchaseFailed"));
         Assert.Equal(0, Pref("ads"));
         Assert.Equal(0, Pref("numbercoins"));
@@ -143,8 +161,11 @@ public class MenuTests : Play
         Do("PlayBtn");
         UnityPurchasing.ApproveNextPurchase();
         Do(button, "GoBack");
+        Assert.Equal(1, Logged(coins > 0 ? "You have bought " + coins / 1000 + "k Coins" : "Ads Removed !"));
         Assert.Equal(100 + coins, Pref("numbercoins"));
         Assert.Equal((100 + coins).ToString(), TextOf("coins"));
+        Assert.False(Shown("removeads_btn"));
+        Do("PlayBtn");
         Assert.False(Shown("removeads_btn"));
     }
 

@@ -9,24 +9,43 @@ public class RaceTests : Play
 {
     static RCC_CarControllerV3 Car(string name) => Get<RCC_CarControllerV3>(name);
 
+    static string Countdown => Get<Image>("countdownimg").sprite.name;
+
     [Theory]
     [InlineData(0, 0)]
+    [InlineData(0, 1)]
+    [InlineData(0, 2)]
+    [InlineData(0, 3)]
+    [InlineData(0, 4)]
+    [InlineData(1, 0)]
+    [InlineData(1, 1)]
     [InlineData(1, 2)]
+    [InlineData(1, 3)]
+    [InlineData(1, 4)]
+    [InlineData(2, 0)]
+    [InlineData(2, 1)]
+    [InlineData(2, 2)]
+    [InlineData(2, 3)]
     [InlineData(2, 4)]
     public void RaceSetsUpItsLevelAndHoldsEveryCarThroughTheCountdown(int stage, int level)
     {
         Race(stage, level, countdown: false);
         Assert.Equal("Stage" + (stage + 1), Scene);
-        Assert.True(Shown("levels" + level) && Shown("name4"));
+        Assert.True(Shown("levels" + level) && Shown("name4") && Shown("time4") && Shown("pos4"));
         Assert.False(Shown("levels" + (level + 1) % 5));
         Assert.Equal("0 / 2", TextOf("currentlaptext"));
+        Assert.False(Car("rival1").canControl || Car("rival4").canControl);
         Do("wait 1");
-        Assert.True(Shown("countdownimg"));
-        Assert.False(Car("Sam").canControl || Car("rival1").canControl || Car("rival4").canControl);
-        Assert.False(Get<TimeCounter>("TC").timeStart);
-        Do("wait 3");
-        Assert.False(Shown("countdownimg"));
-        Assert.True(Car("Sam").canControl && Car("rival4").canControl && Get<TimeCounter>("TC").timeStart);
+        Assert.Equal("countdown_num0", Countdown);
+        Assert.False(Car("Sam").canControl || Get<TimeCounter>("TC").timeStart);
+        Do("wait 1");
+        Assert.Equal("countdown_num1", Countdown);
+        Do("wait 1");
+        Assert.Equal("countdown_num2", Countdown);
+        Assert.False(Car("rival4").canControl);
+        Do("wait 1", "enter Sam checkpoint1");
+        Assert.False(Shown("countdownimg") || Shown("completedlg"));
+        Assert.True(Car("Sam").canControl && Car("rival1").canControl && Car("rival4").canControl && Get<TimeCounter>("TC").timeStart);
     }
 
     [Fact]
@@ -62,39 +81,62 @@ public class RaceTests : Play
         Assert.False(Shown("completedlg"));
     }
 
-    [Fact]
-    public void ResultsRowsFillInFinishingOrder()
+    /// <summary>What the results row shows for the timer's time now.</summary>
+    static string Clock()
     {
-        Race(1, 0);
-        Do("wait 1", "call rival2 EnemyCar", "wait 1");
-        Finish();
-        Do("call rival1 EnemyCar");
+        var timer = Get<TimeCounter>("TC");
+        return timer.minutes + ":" + timer.seconds.ToString("F0") + ":" + timer.milliseconds.ToString("F0");
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void ResultsRowsFillInFinishingOrderWithEachCarsTime(int stage)
+    {
+        Race(stage, 0);
+        Do("wait 1");
+        string rivalTime = Clock();
+        Do("call rival2 EnemyCar", "enter Sam checkpoint1", "enter Sam checkpoint2", "wait 2", "enter Sam finishpoint");
+        string playerTime = Clock();
+        Do("exit Sam finishpoint", "call rival1 EnemyCar");
         Assert.Equal(new[] { "rival2", "Sam", "rival1", "" }, new[] { "name0", "name1", "name2", "name3" }.Select(TextOf));
-        Assert.Matches(@"^0:\d+:\d+$", TextOf("time0"));
-        Assert.NotEqual(TextOf("time0"), TextOf("time1"));
+        Assert.Equal(new[] { rivalTime, playerTime }, new[] { TextOf("time0"), TextOf("time1") });
+        Assert.StartsWith("1:", playerTime);
         Assert.False(Car("rival2").canControl || Car("Sam").canControl);
     }
 
     [Theory]
-    [InlineData(0, 5000)]
-    [InlineData(1, 4000)]
-    [InlineData(2, 3000)]
-    [InlineData(3, 0)]
-    public void RewardByPlaceIsPaidOnce(int rivalsAhead, int coins)
+    [InlineData(0, 0, 5000)]
+    [InlineData(0, 1, 4000)]
+    [InlineData(0, 2, 3000)]
+    [InlineData(0, 3, 0)]
+    [InlineData(0, 4, 0)]
+    [InlineData(1, 0, 5000)]
+    [InlineData(1, 1, 4000)]
+    [InlineData(1, 2, 3000)]
+    [InlineData(1, 3, 0)]
+    [InlineData(1, 4, 0)]
+    [InlineData(2, 0, 5000)]
+    [InlineData(2, 1, 4000)]
+    [InlineData(2, 2, 3000)]
+    [InlineData(2, 3, 0)]
+    [InlineData(2, 4, 0)]
+    public void RewardByPlaceIsPaidOnce(int stage, int rivalsAhead, int coins)
     {
-        Race(0, 0);
+        Race(stage, 1);
         for (int i = 1; i <= rivalsAhead; i++)
         {
             Do("call rival" + i + " EnemyCar");
         }
         Finish();
         Do("wait 2");
-        Assert.True(Shown("completedlg"));
+        Assert.True(Shown("completedlg") && Shown("rateusdlg"));
         Assert.False(Shown("timebar"));
         Assert.Equal(coins, Pref("numbercoins"));
-        Assert.Equal(coins > 0 ? 2 : 1, Pref("levelUnlock"));
+        Assert.Equal(stage * 5 + (coins > 0 ? 3 : 2), Pref("levelUnlock"));
         Assert.Equal(coins > 0 ? coins.ToString() : "", TextOf("rewardstext"));
-        Assert.Equal(coins > 0 ? 1 : 0, Get<AnalyticsTracker>("levels0").eventsSent);
+        Assert.Equal(coins > 0 ? 1 : 0, Get<AnalyticsTracker>("levels1").eventsSent);
     }
 
     [Theory]
@@ -151,6 +193,18 @@ public class RaceTests : Play
     }
 
     [Theory]
+    [InlineData(1, 3)]
+    [InlineData(2, 2)]
+    public void ContinueBeforeTheStagesLastLevelReturnsToItsLevels(int stage, int level)
+    {
+        Race(stage, level);
+        Finish();
+        Do("Continue");
+        Assert.Equal("level_selection", Scene);
+        Assert.False(Locked("levels" + (level + 1)));
+    }
+
+    [Theory]
     [InlineData(3, true)]
     [InlineData(2, false)]
     public void RatePromptFollowsLevelsOneAndThree(int level, bool prompt)
@@ -160,10 +214,13 @@ public class RaceTests : Play
         Assert.Equal(prompt, Shown("rateusdlg"));
     }
 
-    [Fact]
-    public void RatePromptLeadsToTheRatingOrFeedbackPage()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void RatePromptLeadsToTheRatingOrFeedbackPage(int stage)
     {
-        Race(0, 1);
+        Race(stage, 1);
         Finish();
         Do("RateUsYesBtn");
         Assert.True(Shown("ratingdlg"));
@@ -189,39 +246,53 @@ public class RaceTests : Play
         Assert.True(Shown("onehalf") && Shown("nosfull"));
     }
 
-    [Fact]
-    public void RestartReloadsTheRaceWithAnAdOnlyWhenAsked()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void RestartReloadsTheRaceWithAnAdOnlyWhenAsked(int stage)
     {
-        Race(2, 0);
+        Race(stage, 0);
         Do("enter Sam checkpoint1", "PauseDlgOn", "RestartLevel 0");
-        Assert.Equal("Stage3", Scene);
+        Assert.Equal("Stage" + (stage + 1), Scene);
         Assert.Equal(1, Time.timeScale);
         Assert.Equal("0 / 2", TextOf("currentlaptext"));
         Assert.Equal(0, Logged("interstitial"));
         Do("RestartLevel 1");
         Assert.Equal(1, Logged("interstitial"));
-        Assert.Equal("Stage3", Scene);
+        Assert.Equal("Stage" + (stage + 1), Scene);
     }
 
-    [Fact]
-    public void PauseResumesAndBackGoesToTheGarageWithAnAd()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void PauseResumesAndBackGoesToTheGarageWithAnAd(int stage)
     {
-        Race(1, 0);
+        Race(stage, 0);
         Do("PauseDlgOn");
         Assert.True(Shown("pausedlg"));
         Assert.Equal(0, Time.timeScale);
         Do("PauseDlgOff");
         Assert.False(Shown("pausedlg"));
         Assert.Equal(1, Time.timeScale);
-        Do("GoBack");
+        Do("enter Sam checkpoint1", "call rival1 EnemyCar", "PauseDlgOn", "GoBack");
         Assert.Equal("vehicle_selection", Scene);
         Assert.Equal(1, Logged("interstitial"));
+        Do("StartGame", "Stage_selected " + stage, "Level_selected 0", "wait 4");
+        Assert.True(Car("Sam").canControl);
+        Assert.Equal("0 / 2", TextOf("currentlaptext"));
+        Finish();
+        Assert.Equal("Sam", TextOf("name0"));
     }
 
-    [Fact]
-    public void RemoveAdsFromTheRaceGoesThroughTheStore()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void RemoveAdsFromTheRaceGoesThroughTheStore(int stage)
     {
-        Race(0, 0);
+        Race(stage, 0);
         Do("RemoveAds");
         Assert.Equal(1, Logged("OnPurchaseFailed"));
         UnityPurchasing.ApproveNextPurchase();
@@ -231,12 +302,15 @@ public class RaceTests : Play
         Assert.Equal(0, Logged("interstitial"));
     }
 
-    [Fact]
-    public void SoundOffMutesTheChosenCarInTheRace()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void SoundOffMutesTheChosenCarInTheRace(int stage)
     {
         PlayerPrefs.SetInt("btn_sound", 1);
         PlayerPrefs.SetInt("Selectedcar", 2);
-        Race(0, 0);
+        Race(stage, 0);
         Assert.Equal(2, Pref("Selectedcar"));
         Assert.True(Get<AudioSource>("Sam").mute);
         Assert.False(Shown("btn_sound"));
