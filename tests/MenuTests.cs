@@ -84,6 +84,7 @@ public class MenuTests : Play
         Do("SetGyro");
         Assert.Equal(1, Pref("controller"));
         Assert.False(Get<Button>("gyrobtn").interactable);
+        Assert.True(Get<Button>("touchscreenbtn").interactable);
         Do("SetTouchScreen");
         Assert.Equal(0, Pref("controller"));
         Assert.True(Get<Button>("gyrobtn").interactable);

@@ -59,6 +59,8 @@ public class RaceTests : Play
         Assert.False(Shown("pausedlg"));
         Assert.True(Car("rival1").canControl);
         string shown = TextOf("timebar");
+        // 18 frames of 1/32 s have passed since the release, shown 25 times faster: 14.0625 s.
+        Assert.Equal("00:14:006", shown);
         Do("PauseDlgOn", "wait 2");
         Assert.Equal(shown, TextOf("timebar"));
         Do("PauseDlgOff", "wait 1");
@@ -99,9 +101,11 @@ public class RaceTests : Play
         string rivalTime = Clock();
         Do("call rival2 EnemyCar", "enter Sam checkpoint1", "enter Sam checkpoint2", "wait 2", "enter Sam finishpoint");
         string playerTime = Clock();
-        Do("exit Sam finishpoint", "call rival1 EnemyCar");
+        Do("exit Sam finishpoint");
+        string lastTime = Clock();
+        Do("call rival1 EnemyCar");
         Assert.Equal(new[] { "rival2", "Sam", "rival1", "" }, new[] { "name0", "name1", "name2", "name3" }.Select(TextOf));
-        Assert.Equal(new[] { rivalTime, playerTime }, new[] { TextOf("time0"), TextOf("time1") });
+        Assert.Equal(new[] { rivalTime, playerTime, lastTime }, new[] { TextOf("time0"), TextOf("time1"), TextOf("time2") });
         Assert.StartsWith("1:", playerTime);
         Assert.False(Car("rival2").canControl || Car("Sam").canControl);
     }
@@ -280,7 +284,7 @@ public class RaceTests : Play
         Assert.Equal("vehicle_selection", Scene);
         Assert.Equal(1, Logged("interstitial"));
         Do("StartGame", "Stage_selected " + stage, "Level_selected 0", "wait 4");
-        Assert.True(Car("Sam").canControl);
+        Assert.True(Car("rival1").canControl && Get<TimeCounter>("TC").timeStart);
         Assert.Equal("0 / 2", TextOf("currentlaptext"));
         Finish();
         Assert.Equal("Sam", TextOf("name0"));
