@@ -29,6 +29,9 @@ public class RaceTests : Play
     [InlineData(2, 4)]
     public void RaceSetsUpItsLevelAndHoldsEveryCarThroughTheCountdown(int stage, int level)
     {
+        // Left over from a race that was quit through GoBack, which resets neither.
+        CarDetails.counter = 3;
+        Stage_controller_1.currentlap = stage_controller_2.currentlap = stage_controller_3.currentlap = 3;
         Race(stage, level, countdown: false);
         Assert.Equal("Stage" + (stage + 1), Scene);
         Assert.True(Shown("levels" + level) && Shown("name4") && Shown("time4") && Shown("pos4"));
@@ -46,6 +49,8 @@ public class RaceTests : Play
         Do("wait 1", "enter Sam checkpoint1");
         Assert.False(Shown("countdownimg") || Shown("completedlg"));
         Assert.True(Car("Sam").canControl && Car("rival1").canControl && Car("rival4").canControl && Get<TimeCounter>("TC").timeStart);
+        Do("enter Sam checkpoint2", "enter Sam finishpoint", "exit Sam finishpoint");
+        Assert.Equal("Sam", TextOf("name0"));
     }
 
     [Fact]
@@ -244,6 +249,7 @@ public class RaceTests : Play
         Assert.Equal(0.25f, Get<Image>("nos_img").fillAmount);
         Assert.False(Shown("onehalf"));
         Do("enter Sam nosfull");
+        Assert.False(Shown("nosfull"));
         Assert.Equal(100, Car("Sam").NoS);
         Assert.Equal(1f, Get<Image>("nos_img").fillAmount);
         Do("wait 2");

@@ -16,7 +16,7 @@ namespace UnityEngine
         public const float frameTime = 1f / 32;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public static int frameCount { get; private set; }
+        internal static int frameCount;
 
         public static IEnumerable<GameObject> Objects => objects;
 
