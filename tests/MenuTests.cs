@@ -98,6 +98,10 @@ public class MenuTests : Play
         Do("SetTouchScreen");
         Assert.Equal(0, Pref("controller"));
         Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);
+        Assert.True(Get<Button>("gyrobtn").interactable);
+        Do("SetGyro");
+        Assert.True(Get<Button>("touchscreenbtn").interactable);
+        Do("SetTouchScreen");
         Scenes.rcc.mobileController = RCC_Settings.MobileController.Gyro;
         Do("RestartLevel 0");
         Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);

@@ -234,9 +234,13 @@ public class RaceTests : Play
         Do("RateUsYesBtn");
         Assert.True(Shown("ratingdlg"));
         Assert.False(Shown("rateusdlg"));
-        Do("RatingUsYesBtn", "RateUsDlg", "RateUsNoBtn");
+        Do("RatingUsYesBtn");
+        Assert.False(Shown("ratingdlg"));
+        Do("RateUsDlg", "RateUsNoBtn");
         Assert.True(Shown("feedback"));
-        Do("FeedBackYesBtn", "RateUsDlg", "RateUsYesBtn", "RatingusNoBtn", "RateUsDlg", "RateUsNoBtn", "FeedbackNobtn");
+        Do("FeedBackYesBtn");
+        Assert.False(Shown("feedback"));
+        Do("RateUsDlg", "RateUsYesBtn", "RatingusNoBtn", "RateUsDlg", "RateUsNoBtn", "FeedbackNobtn");
         Assert.False(Shown("ratingdlg") || Shown("feedback") || Shown("rateusdlg"));
         Assert.Equal(2, Logged("OpenURL"));
     }
