@@ -27,7 +27,9 @@ public class GarageTests : Play
         Assert.True(Shown("cars6"));
         Assert.False(Shown("next"));
         Do("PerviousCar");
-        Assert.True(Shown("cars5") && Shown("next"));
+        Assert.True(Shown("cars5") && Shown("next") && Shown("lockimg"));
+        Assert.False(Shown("cars6"));
+        Assert.Equal("25000", TextOf("buy_label"));
         Assert.Equal(0.9f, Get<Image>("speedimg").fillAmount, 3);
         Assert.Equal(0.9f, Get<Image>("breaksimg").fillAmount, 3);
         Assert.Equal(0.8f, Get<Image>("handlingimg").fillAmount, 3);
@@ -126,12 +128,15 @@ public class GarageTests : Play
     public void SoundOffMutesTheShownCarAndTheButtonSounds()
     {
         PlayerPrefs.SetInt("btn_sound", 1);
+        PlayerPrefs.SetInt("Selectedcar", 1);
         Start();
         Do("PlayBtn");
-        Assert.True(Get<AudioSource>("cars0").mute);
-        Assert.False(Shown("btn_sound"));
-        Do("NextCar");
         Assert.True(Get<AudioSource>("cars1").mute);
+        Assert.False(Shown("btn_sound"));
+        Do("PerviousCar");
+        Assert.True(Get<AudioSource>("cars0").mute);
+        Do("NextCar", "NextCar");
+        Assert.True(Get<AudioSource>("cars2").mute);
         Do("StartGame");
         Assert.False(Shown("btnsound") || Shown("loadingsound"));
         Do("Stage_selected 0");
