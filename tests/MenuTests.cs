@@ -100,6 +100,7 @@ public class MenuTests : Play
         Assert.Equal(RCC_Settings.MobileController.TouchScreen, Scenes.rcc.mobileController);
         Assert.True(Get<Button>("gyrobtn").interactable);
         Do("SetGyro");
+        Assert.Equal(1, Pref("controller"));
         Assert.True(Get<Button>("touchscreenbtn").interactable);
         Do("SetTouchScreen");
         Scenes.rcc.mobileController = RCC_Settings.MobileController.Gyro;
