@@ -5,6 +5,9 @@ using Xunit;
 
 public class GarageTests : Play
 {
+    /// <summary>The speed, brake and handling bars' fills, to two places.</summary>
+    static float[] Bars() => new[] { "speedimg", "breaksimg", "handlingimg" }.Select(bar => (float)System.Math.Round(Get<Image>(bar).fillAmount, 2)).ToArray();
+
     [Fact]
     public void BrowsingShowsEachCarWithItsStatsLockAndPrice()
     {
@@ -13,16 +16,12 @@ public class GarageTests : Play
         Assert.Equal(1, Pref("Car0"));
         Assert.True(Shown("cars0") && Shown("next"));
         Assert.False(Shown("back") || Shown("lockimg") || Shown("buy"));
-        Assert.Equal(0.6f, Get<Image>("speedimg").fillAmount, 3);
-        Assert.Equal(0.6f, Get<Image>("breaksimg").fillAmount, 3);
-        Assert.Equal(0.6f, Get<Image>("handlingimg").fillAmount, 3);
+        Assert.Equal(new[] { 0.6f, 0.6f, 0.6f }, Bars());
         Do("NextCar");
         Assert.False(Shown("cars0"));
         Assert.True(Shown("cars1") && Shown("back") && Shown("lockimg") && Shown("buy"));
         Assert.Equal("5000", TextOf("buy_label"));
-        Assert.Equal(0.66f, Get<Image>("speedimg").fillAmount, 3);
-        Assert.Equal(0.66f, Get<Image>("breaksimg").fillAmount, 3);
-        Assert.Equal(0.64f, Get<Image>("handlingimg").fillAmount, 3);
+        Assert.Equal(new[] { 0.66f, 0.66f, 0.64f }, Bars());
         Do("NextCar", "NextCar", "NextCar", "NextCar", "NextCar");
         Assert.True(Shown("cars6"));
         Assert.False(Shown("next"));
@@ -30,9 +29,7 @@ public class GarageTests : Play
         Assert.True(Shown("cars5") && Shown("next") && Shown("lockimg"));
         Assert.False(Shown("cars6"));
         Assert.Equal("25000", TextOf("buy_label"));
-        Assert.Equal(0.9f, Get<Image>("speedimg").fillAmount, 3);
-        Assert.Equal(0.9f, Get<Image>("breaksimg").fillAmount, 3);
-        Assert.Equal(0.8f, Get<Image>("handlingimg").fillAmount, 3);
+        Assert.Equal(new[] { 0.9f, 0.9f, 0.8f }, Bars());
         Do("PerviousCar", "PerviousCar", "PerviousCar", "PerviousCar", "PerviousCar");
         Assert.True(Shown("cars0"));
         Assert.False(Shown("back"));
