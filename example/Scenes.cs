@@ -159,16 +159,13 @@ public static class Scenes
     {
         foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (field.GetValue(script) != null)
+            bool isObject = field.FieldType == typeof(GameObject);
+            if (field.GetValue(script) != null || !isObject && !typeof(Component).IsAssignableFrom(field.FieldType))
             {
                 continue;
             }
-            GameObject target = field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType) ? new GameObject(field.Name) : null;
-            if (target == null)
-            {
-                continue;
-            }
-            field.SetValue(script, field.FieldType == typeof(GameObject) ? target : target.AddComponent(field.FieldType));
+            var target = new GameObject(field.Name);
+            field.SetValue(script, isObject ? target : target.AddComponent(field.FieldType));
             target.SetActive(!hidden.Contains(field.Name));
         }
         return script;
