@@ -100,7 +100,7 @@ public static class Scenes
             car.AddComponent<AudioSource>();
         }));
         Set(controller, "levels", Objects("levels", 5, (level, i) => Level(level, timer)));
-        Set(controller, "car_pos", All<CarDetails>(Objects("car_pos", 5, (slot, i) => slot.AddComponent<CarDetails>().TC = timer)));
+        Set(controller, "car_pos", new CarDetails[5]);
         Set(controller, "name", Rows("name", i => ""));
         Set(controller, "time", Rows("time", i => ""));
         Set(controller, "pos", Rows("pos", i => (i + 1).ToString()));

@@ -101,7 +101,7 @@ public class Stage_controller_1 : MonoBehaviour
     /// </summary>
     public void PostionSaver(CarDetails obj, int count)
     {
-        if (car_pos[count] != null)
+        if (car_pos[count] == null)
         {
             car_pos[count] = obj;
             Display();
@@ -248,7 +248,7 @@ public class Stage_controller_1 : MonoBehaviour
     {
         // Matching is by name, so an enemy that shares the player's name would take the player's
         // place in this check.
-        if (car_pos[0].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
+        if (car_pos[0] != null && car_pos[0].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
         {
             if (reward)
             {
@@ -260,7 +260,7 @@ public class Stage_controller_1 : MonoBehaviour
                 reward = false;
             }
         }
-        else if (car_pos[1].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
+        else if (car_pos[1] != null && car_pos[1].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
         {
             if (reward)
             {
@@ -272,7 +272,7 @@ public class Stage_controller_1 : MonoBehaviour
                 reward = false;
             }
         }
-        else if (car_pos[2].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
+        else if (car_pos[2] != null && car_pos[2].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
         {
             if (reward)
             {
@@ -284,7 +284,7 @@ public class Stage_controller_1 : MonoBehaviour
                 reward = false;
             }
         }
-        else if (car_pos[3].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
+        else if (car_pos[3] != null && car_pos[3].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
         {
             if (reward)
             {
@@ -292,7 +292,7 @@ public class Stage_controller_1 : MonoBehaviour
                 reward = false;
             }
         }
-        else if (car_pos[4].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
+        else if (car_pos[4] != null && car_pos[4].name == cars[PlayerPrefs.GetInt("Selectedcar")].name)
         {
             if (reward)
             {

@@ -104,9 +104,8 @@ public class stage_controller_2 : MonoBehaviour {
 	public void PostionSaver(CarDetails obj,int count)
 	{
 
-		// The slot must already hold a reference from the scene; a null slot is skipped and index
-		// does not advance.
-		if (car_pos [count] != null) {
+		// Only an empty slot takes the finisher, so a slot once filled is never overwritten.
+		if (car_pos [count] == null) {
 			car_pos [count] = obj;	
 			Display ();
 			index++;
@@ -262,7 +261,7 @@ public class stage_controller_2 : MonoBehaviour {
 
 		// car_pos needs at least five entries; a slot is only read when earlier ones did not
 		// match.
-		if (car_pos [0].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		if (car_pos [0] != null && car_pos [0].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 5000);
 				UnlockNext ();
@@ -273,7 +272,7 @@ public class stage_controller_2 : MonoBehaviour {
 				reward = false;
 			}
 
-		} else if (car_pos [1].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [1] != null && car_pos [1].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 4000);		
 				UnlockNext ();
@@ -282,7 +281,7 @@ public class stage_controller_2 : MonoBehaviour {
 				TrackAnalytics ();
 				reward = false;
 			}
-		} else if (car_pos [2].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [2] != null && car_pos [2].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 3000);		
 				UnlockNext ();
@@ -291,12 +290,12 @@ public class stage_controller_2 : MonoBehaviour {
 				TrackAnalytics ();
 				reward = false;
 			}
-		} else if (car_pos [3].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [3] != null && car_pos [3].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				CheckForDlgShow ();
 				reward = false;
 			}
-		} else if (car_pos [4].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [4] != null && car_pos [4].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				CheckForDlgShow ();
 				reward = false;

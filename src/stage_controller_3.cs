@@ -89,7 +89,7 @@ public class stage_controller_3 : MonoBehaviour {
 	public void PostionSaver(CarDetails obj,int count)
 	{
 
-		if (car_pos [count] != null) {
+		if (car_pos [count] == null) {
 			car_pos [count] = obj;	
 			Display ();
 			index++;
@@ -235,7 +235,7 @@ public class stage_controller_3 : MonoBehaviour {
 	/// </summary>
 	public void RewardGiver()
 	{
-		if (car_pos [0].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		if (car_pos [0] != null && car_pos [0].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 5000);
 				UnlockNext ();
@@ -245,7 +245,7 @@ public class stage_controller_3 : MonoBehaviour {
 				reward = false;
 			}
 
-		} else if (car_pos [1].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [1] != null && car_pos [1].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 4000);		
 				UnlockNext ();
@@ -254,7 +254,7 @@ public class stage_controller_3 : MonoBehaviour {
 				TrackAnalytics ();
 				reward = false;
 			}
-		} else if (car_pos [2].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [2] != null && car_pos [2].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				PlayerPrefs.SetInt ("numbercoins", PlayerPrefs.GetInt ("numbercoins") + 3000);		
 				UnlockNext ();
@@ -263,12 +263,12 @@ public class stage_controller_3 : MonoBehaviour {
 				TrackAnalytics ();
 				reward = false;
 			}
-		} else if (car_pos [3].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [3] != null && car_pos [3].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				CheckForDlgShow ();
 				reward = false;
 			}
-		} else if (car_pos [4].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
+		} else if (car_pos [4] != null && car_pos [4].name == cars [PlayerPrefs.GetInt ("Selectedcar")].name) {
 			if (reward) {
 				CheckForDlgShow ();
 				reward = false;
