@@ -18,7 +18,7 @@ public class Rotatearound : MonoBehaviour
         rotation.x = CrossPlatformInputManager.GetAxis("Mouse X");
         rotation.y = CrossPlatformInputManager.GetAxis("Mouse Y");
         rotation.z = 0;
-        transform.Rotate(rotation);
+        transform.RotateAround(target.transform.position, Vector3.up, rotation.x);
         transform.LookAt(target.transform);
 
     }

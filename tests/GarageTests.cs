@@ -102,7 +102,8 @@ public class GarageTests : Play
         Do("PlayBtn", "axis Mouse X 30", "axis Mouse Y 10");
         Vector3 aim = Get<Transform>("camera").eulerAngles;
         Assert.Equal(18.43f, aim.x, 2);
-        Assert.Equal(0f, aim.y, 2);
+        // Two frames of Mouse X 30 swing the camera 60 degrees around the car.
+        Assert.Equal(60f, aim.y, 2);
         Do("PerviousRim");
         Assert.True(Rims(0));
         Do("NextRim", "NextRim", "NextRim");

@@ -118,8 +118,20 @@ namespace UnityEngine
         internal IEnumerable<Transform> SelfAndDescendants() =>
             new[] { this }.Concat(children.SelectMany(c => c.SelfAndDescendants()));
 
-        public void Rotate(Vector3 eulers) =>
-            eulerAngles = new Vector3(eulerAngles.x + eulers.x, eulerAngles.y + eulers.y, eulerAngles.z + eulers.z);
+        /// <summary>
+        /// Swings the position around the point, about the axis (a unit vector), by the angle in
+        /// degrees; the facing is left to LookAt, which the one caller runs next.
+        /// </summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            double a = angle * Math.PI / 180, c = Math.Cos(a), s = Math.Sin(a);
+            float x = position.x - point.x, y = position.y - point.y, z = position.z - point.z;
+            double along = (axis.x * x + axis.y * y + axis.z * z) * (1 - c);
+            position = new Vector3(
+                (float)(point.x + x * c + (axis.y * z - axis.z * y) * s + axis.x * along),
+                (float)(point.y + y * c + (axis.z * x - axis.x * z) * s + axis.y * along),
+                (float)(point.z + z * c + (axis.x * y - axis.y * x) * s + axis.z * along));
+        }
 
         /// <summary>Turns to face the target: pitch and yaw in degrees from the two positions.</summary>
         public void LookAt(Transform target)
@@ -142,6 +154,8 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
+
+        public static Vector3 up => new Vector3(0, 1, 0);
     }
 
     public class Collider : Component { }
