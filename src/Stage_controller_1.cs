@@ -122,8 +122,8 @@ public class Stage_controller_1 : MonoBehaviour
     }
     public void Display()
     {
-        // min is printed as is, while sec and millisec are rounded with "F0"; a time of 1 min 7.6
-        // s 40 ms prints "1:8:40".
+        // min and sec are whole, while millisec is rounded with "F0"; a time of 1 min 7 s 40.4 ms
+        // prints "1:7:40".
         name[index].text = car_pos[index].name.ToString();
         time[index].text = car_pos[index].min.ToString() + ":" + car_pos[index].sec.ToString("F0") + ":" + car_pos[index].millisec.ToString("F0");
     }

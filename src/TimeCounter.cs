@@ -27,7 +27,7 @@ public class TimeCounter : MonoBehaviour
         // Time runs 25 times faster than real time, so 4 real seconds show as 100 s, or 01:40.
         timeLeft = timeLeft + (25 * Time.deltaTime);
         minutes = Mathf.Floor(timeLeft / 60);
-        seconds = timeLeft % 60;
+        seconds = Mathf.Floor(timeLeft % 60);
         // Takes the fractional part times 100, so the result stays within 0 to 99.99 even though
         // the format shows three digits.
         milliseconds = timeLeft * 100 % 100;
