@@ -119,7 +119,7 @@ public class MainMenuController : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetString("Player_name", (enteredname.text).ToString());
+            PlayerPrefs.SetString("Player_name", enteredname.text);
             enter_your_name.SetActive(false);
         }
 

@@ -13,7 +13,7 @@ public class MyCoinUI : MonoBehaviour
     {
         if (GetComponent<Text>())
         {
-            (GetComponent<Text>().text) = PlayerPrefs.GetInt("numbercoins").ToString();
+            GetComponent<Text>().text = PlayerPrefs.GetInt("numbercoins").ToString();
         }
     }
 

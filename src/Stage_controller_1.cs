@@ -124,7 +124,7 @@ public class Stage_controller_1 : MonoBehaviour
     {
         // min and sec are whole, while millisec is rounded with "F0"; a time of 1 min 7 s 40.4 ms
         // prints "1:7:40".
-        name[index].text = car_pos[index].name.ToString();
+        name[index].text = car_pos[index].name;
         time[index].text = car_pos[index].min.ToString() + ":" + car_pos[index].sec.ToString("F0") + ":" + car_pos[index].millisec.ToString("F0");
     }
     public static void UpdateLapNum(int num)
@@ -149,7 +149,7 @@ public class Stage_controller_1 : MonoBehaviour
                 totallapstext.text = levels[levelno].transform.GetChild(2).GetComponent<Text>().text;
                 // int.Parse throws if child 2's text is not a plain integer, which would stop the
                 // level setup part way through.
-                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text.ToString());
+                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text);
                 enemycars = levels[levelno].transform.GetChild(0).childCount;
                 for (int d = 0; d < enemycars; d++)
                 {
@@ -163,7 +163,7 @@ public class Stage_controller_1 : MonoBehaviour
                 CarDetails.e_counter = 0;
                 currentlap = 0;
                 totallapstext.text = levels[levelno].transform.GetChild(2).GetComponent<Text>().text;
-                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text.ToString());
+                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text);
                 enemycars = levels[levelno].transform.GetChild(0).childCount;
                 for (int d = 0; d < enemycars; d++)
                 {
@@ -177,7 +177,7 @@ public class Stage_controller_1 : MonoBehaviour
                 CarDetails.e_counter = 0;
                 currentlap = 0;
                 totallapstext.text = levels[levelno].transform.GetChild(2).GetComponent<Text>().text;
-                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text.ToString());
+                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text);
                 enemycars = levels[levelno].transform.GetChild(0).childCount;
                 for (int d = 0; d < enemycars; d++)
                 {
@@ -190,7 +190,7 @@ public class Stage_controller_1 : MonoBehaviour
                 CarDetails.e_counter = 0;
                 currentlap = 0;
                 totallapstext.text = levels[levelno].transform.GetChild(2).GetComponent<Text>().text;
-                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text.ToString());
+                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text);
                 enemycars = levels[levelno].transform.GetChild(0).childCount;
                 for (int d = 0; d < enemycars; d++)
                 {
@@ -203,7 +203,7 @@ public class Stage_controller_1 : MonoBehaviour
                 CarDetails.e_counter = 0;
                 currentlap = 0;
                 totallapstext.text = levels[levelno].transform.GetChild(2).GetComponent<Text>().text;
-                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text.ToString());
+                totallaps = int.Parse(levels[levelno].transform.GetChild(2).GetComponent<Text>().text);
                 enemycars = levels[levelno].transform.GetChild(0).childCount;
                 for (int d = 0; d < enemycars; d++)
                 {

@@ -126,7 +126,7 @@ public class stage_controller_2 : MonoBehaviour {
 
 	public	void Display()
 	{
-		name [index].text =car_pos[index].name.ToString();
+		name [index].text =car_pos[index].name;
 		time[index].text = car_pos [index].min.ToString () + ":" + car_pos [index].sec.ToString ("F0")+":" + car_pos [index].millisec.ToString ("F0");
 
 	}
@@ -151,7 +151,7 @@ public class stage_controller_2 : MonoBehaviour {
 				// Child 2 of a level must hold a Text with an integer lap count; int.Parse throws
 				// on anything else, including empty text.
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				// Child 0 of a level holds the rival cars, one per child, each with an
 				// RCC_CarControllerV3.
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
@@ -168,7 +168,7 @@ public class stage_controller_2 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -184,7 +184,7 @@ public class stage_controller_2 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -199,7 +199,7 @@ public class stage_controller_2 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -214,7 +214,7 @@ public class stage_controller_2 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {

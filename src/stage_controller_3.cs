@@ -110,7 +110,7 @@ public class stage_controller_3 : MonoBehaviour {
 
 	public	void Display()
 	{
-		name [index].text =car_pos[index].name.ToString();
+		name [index].text =car_pos[index].name;
 		time[index].text = car_pos [index].min.ToString () + ":" + car_pos [index].sec.ToString ("F0")+":" + car_pos [index].millisec.ToString ("F0");
 
 	}
@@ -133,7 +133,7 @@ public class stage_controller_3 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -148,7 +148,7 @@ public class stage_controller_3 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -164,7 +164,7 @@ public class stage_controller_3 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -179,7 +179,7 @@ public class stage_controller_3 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
@@ -194,7 +194,7 @@ public class stage_controller_3 : MonoBehaviour {
 				CarDetails.e_counter = 0;
 				currentlap = 0;
 				totallapstext.text = levels [levelno].transform.GetChild (2).GetComponent<Text> ().text;
-				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text.ToString ());
+				totallaps=int.Parse( levels [levelno].transform.GetChild (2).GetComponent<Text> ().text);
 				enemycars = levels [levelno].transform.GetChild (0).childCount;
 				
 				for (int i = 0; i < enemycars; i++) {
