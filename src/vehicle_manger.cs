@@ -65,7 +65,7 @@ public class vehicle_manger : MonoBehaviour
         // Back and next visibility assume seven cars, indices 0 to 6.
         if (car_index >= 1)
         {
-            back.gameObject.SetActive(true); ;
+            back.gameObject.SetActive(true);
         }
         if (car_index == 6)
         {
@@ -99,7 +99,7 @@ public class vehicle_manger : MonoBehaviour
         // Moving up only ever reveals back at 1 and hides next at 6; PerviousCar brings next back.
         if (car_index == 1)
         {
-            back.gameObject.SetActive(true); ;
+            back.gameObject.SetActive(true);
         }
         else if (car_index == 6)
         {
@@ -114,7 +114,7 @@ public class vehicle_manger : MonoBehaviour
         // on 0, so back is hidden.
         if (car_index == 1)
         {
-            back.gameObject.SetActive(false); ;
+            back.gameObject.SetActive(false);
         }
         else
         {
