@@ -31,7 +31,7 @@ public class TimeCounter : MonoBehaviour
         // Takes the fractional part times 100, so the result stays within 0 to 99.99 even though
         // the format shows three digits.
         milliseconds = timeLeft * 100 % 100;
-        timebar.text = string.Format("{00:00}:{1:00}:{2:000}", minutes, seconds, milliseconds);
+        timebar.text = string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, milliseconds);
     }
 
     public void stopCountDownTimer()
