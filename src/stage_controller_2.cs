@@ -44,7 +44,7 @@ public class stage_controller_2 : MonoBehaviour {
 	/// Offset added to the stage-local level number to compare against the global "levelUnlock"
 	/// key.
 	/// </summary>
-	int counter=5;
+	int leveloffset=5;
 	public GameObject rateusdlg;
 	public GameObject feedback;
 	public GameObject ratingdlg;
@@ -325,12 +325,12 @@ public class stage_controller_2 : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Levels are numbered globally, this stage's first level being counter+1 (levelno 0 here maps
+	/// Levels are numbered globally, this stage's first level being leveloffset+1 (levelno 0 here maps
 	/// to 6). Only the newest unlocked level unlocks the next one, so replays never skip ahead.
 	/// </summary>
 	public void UnlockNext()
 	{
-		if((PlayerPrefs.GetInt("levelno")+1+counter)==PlayerPrefs.GetInt("levelUnlock"))
+		if((PlayerPrefs.GetInt("levelno")+1+leveloffset)==PlayerPrefs.GetInt("levelUnlock"))
 		{
 			PlayerPrefs.SetInt("levelUnlock",(PlayerPrefs.GetInt("levelUnlock")+1));
 		}

@@ -43,7 +43,7 @@ public class stage_controller_3 : MonoBehaviour {
 	/// <summary>
 	/// Stage-local levelno 0 maps to global level 11.
 	/// </summary>
-	int counter=10;
+	int leveloffset=10;
 	public GameObject rateusdlg;
 	public GameObject feedback;
 	public GameObject ratingdlg;
@@ -298,7 +298,7 @@ public class stage_controller_3 : MonoBehaviour {
 	/// </summary>
 	public void UnlockNext()
 	{
-		if((PlayerPrefs.GetInt("levelno")+1+counter)==PlayerPrefs.GetInt("levelUnlock") && PlayerPrefs.GetInt ("levelUnlock")<15)
+		if((PlayerPrefs.GetInt("levelno")+1+leveloffset)==PlayerPrefs.GetInt("levelUnlock") && PlayerPrefs.GetInt ("levelUnlock")<15)
 		{
 			PlayerPrefs.SetInt("levelUnlock",(PlayerPrefs.GetInt("levelUnlock")+1));
 		}
