@@ -16,12 +16,12 @@ public class CarDetails : MonoBehaviour
     public static int e_counter = 0;
 
 
-    public void Time(float minits , float seccond , float milliseccond)
+    public void Time(float minutes , float seconds , float milliseconds)
     {
         name = gameObject.name;
-        min = minits;
-        sec = seccond;
-        millisec = milliseccond;
+        min = minutes;
+        sec = seconds;
+        millisec = milliseconds;
 
         if(PlayerPrefs.GetInt("StageNo") == 1) // Stage 2
         {
