@@ -14,11 +14,7 @@ public class Rotatearound : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 rotation;
-        rotation.x = CrossPlatformInputManager.GetAxis("Mouse X");
-        rotation.y = CrossPlatformInputManager.GetAxis("Mouse Y");
-        rotation.z = 0;
-        transform.RotateAround(target.transform.position, Vector3.up, rotation.x);
+        transform.RotateAround(target.transform.position, Vector3.up, CrossPlatformInputManager.GetAxis("Mouse X"));
         transform.LookAt(target.transform);
 
     }
